@@ -133,7 +133,8 @@ public static class Host
 		return null;
 	}
 
-	private static T Find<T>(string theName) where T : Component
+	// The shown object of that name that has a T.
+	public static T Find<T>(string theName) where T : Component
 	{
 		return itsScene.transform.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.name == theName);
 	}

@@ -1,7 +1,5 @@
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class HistoryTests
 {
 	// As GameFieldController uses it: bounded at its size, a step made after moving back drops the later entries.
