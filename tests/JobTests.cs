@@ -60,11 +60,12 @@ public class JobTests
 	public void DeadEndShowsOnlyWhileTilesAreLeftThatCannotJoin()
 	{
 		Play.Shared();
-		while (Play.Pair() != null)
+		for (int i = 0; i < 50 && Play.Pair() != null; i++)
 		{
 			Assert.False(Host.Find<Image>("DeadendDisplay").enabled);
 			Play.Join(Play.Pair());
 		}
+		Assert.Null(Play.Pair());
 		Assert.Equal(Play.Board().Any(d => 0 < d), Host.Find<Image>("DeadendDisplay").enabled);
 		Host.Do("press PrevButton");
 		Assert.False(Host.Find<Image>("DeadendDisplay").enabled);
