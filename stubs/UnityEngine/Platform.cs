@@ -135,17 +135,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume { get; set; } = 1.0f;
-		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
-			isPlaying = true;
 			played.Add(clip.name + (loop ? " (loop)" : ""));
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 			played.Add(clip.name + " stopped");
 		}
 
