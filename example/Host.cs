@@ -208,7 +208,8 @@ public static class Host
 		return theText.ToString();
 	}
 
-	private static string Hex(Color theColor)
+	// A colour as the screen shows it, e.g. #EEEEEE.
+	public static string Hex(Color theColor)
 	{
 		return "#" + Mathf.RoundToInt(theColor.r * 255.0f).ToString("X2") + Mathf.RoundToInt(theColor.g * 255.0f).ToString("X2") + Mathf.RoundToInt(theColor.b * 255.0f).ToString("X2");
 	}

@@ -56,8 +56,7 @@ static class Play
 
 	public static string Colour(string theName)
 	{
-		var theColor = Host.Find<Transform>(theName).Find("TileBody").GetComponent<SpriteRenderer>().color;
-		return $"#{Mathf.RoundToInt(theColor.r * 255):X2}{Mathf.RoundToInt(theColor.g * 255):X2}{Mathf.RoundToInt(theColor.b * 255):X2}";
+		return Host.Hex(Host.Find<Transform>(theName).Find("TileBody").GetComponent<SpriteRenderer>().color);
 	}
 
 	public static string[] Neighbours(string theName)

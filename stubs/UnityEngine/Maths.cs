@@ -36,14 +36,13 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 	}
 
-	public struct Vector2Int : IEquatable<Vector2Int>
+	public struct Vector2Int
 	{
 		public int x, y;
 		public Vector2Int(int x, int y) { this.x = x; this.y = y; }
 		public int this[int index] { get { return index == 0 ? x : y; } }
 		public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
 		public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
-		public bool Equals(Vector2Int other) { return this == other; }
 		public override bool Equals(object other) { return other is Vector2Int v && this == v; }
 		public override int GetHashCode() { return HashCode.Combine(x, y); }
 	}
@@ -64,7 +63,7 @@ namespace UnityEngine
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 
-	public struct Rect : IEquatable<Rect>
+	public struct Rect
 	{
 		public float x { get; set; }
 		public float y { get; set; }
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public bool Contains(Vector2 point) { return x <= point.x && point.x < x + width && y <= point.y && point.y < y + height; }
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-		public bool Equals(Rect other) { return this == other; }
 		public override bool Equals(object other) { return other is Rect r && this == r; }
 		public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
 		public override string ToString() { return $"({x:0.###}, {y:0.###}, {width:0.###}, {height:0.###})"; }
