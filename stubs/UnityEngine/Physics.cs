@@ -11,11 +11,10 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = new Vector2(1, 1);
-		public Vector2 offset { get; set; }
 
 		internal override bool Contains(Vector2 theLocal)
 		{
-			return Mathf.Abs(theLocal.x - offset.x) <= size.x / 2 && Mathf.Abs(theLocal.y - offset.y) <= size.y / 2;
+			return Mathf.Abs(theLocal.x) <= size.x / 2 && Mathf.Abs(theLocal.y) <= size.y / 2;
 		}
 	}
 
@@ -56,7 +55,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider : Component { }
+	public abstract class Collider : Component { }
 
 	public struct RaycastHit
 	{
