@@ -63,11 +63,12 @@ public static class Host
 					theSaid = Use<Toggle>(theWords[1], theToggle => theToggle.isOn = !theToggle.isOn);
 					break;
 				case "slide":
-					// A drag: the button is held while the slider moves.
+					// A drag: the button is held while the slider moves; the value is read before it goes down.
+					float theValue = Number(theWords[2]);
 					theSaid = Use<Slider>(theWords[1], theSlider =>
 					{
 						Input.SetMouseButton(0, true);
-						theSlider.value = Number(theWords[2]);
+						theSlider.value = theValue;
 						Run(0.1f);
 						Input.SetMouseButton(0, false);
 					});

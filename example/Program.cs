@@ -19,7 +19,8 @@ public static class Program
 			}
 			Console.Write(Host.Show());
 		}
-		// Closing the window (quit, or the end of the input) ends the program as the Quit button does.
+		// Closing the window (quit, or the end of the input) ends the program where it is, with none of the
+		// Quit button's sequence: the screen is printed once more, unless the Quit button has already ended the game.
 		if (!Application.isQuitCalled)
 		{
 			Console.Write(Host.Show());
