@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,10 +39,22 @@ public class JobTests
 	public void MoveOffersNeighboursWithinOneJoinsThePairAndCancels()
 	{
 		Play.Shared();
-		var (theFirst, theSecond) = Play.Pair().Value;
+		// A neighbour of the tile whose digit lies that far apart, or null.
+		string Apart(string theTile, int theLeast, int theMost)
+		{
+			return Play.Neighbours(theTile).FirstOrDefault(n => theLeast <= Math.Abs(Play.Digit(n) - Play.Digit(theTile)) && Math.Abs(Play.Digit(n) - Play.Digit(theTile)) <= theMost);
+		}
+		// The first tile has a neighbour that can join and one two apart.
+		string theFirst;
+		for (int i = 0; (theFirst = Play.Tiles().FirstOrDefault(t => Apart(t, 0, 1) != null && Apart(t, 2, 2) != null)) == null && i < 20; i++)
+		{
+			Host.Do("press StartButton");
+		}
+		var (theSecond, theFar) = (Apart(theFirst, 0, 1), Apart(theFirst, 2, 2));
 		int a = Play.Digit(theFirst), b = Play.Digit(theSecond);
 		Host.Do("click " + theFirst);
 		Assert.Equal("#CCBBBB", Play.Colour(theFirst));
+		Assert.Equal("#555555", Play.Colour(theFar));
 		foreach (var theTile in Play.Tiles().Where(t => t != theFirst))
 		{
 			bool isOffered = Play.Neighbours(theFirst).Contains(theTile) && Math.Abs(Play.Digit(theTile) - a) <= 1;
@@ -71,6 +84,16 @@ public class JobTests
 		Assert.False(Host.Find<Image>("DeadendDisplay").enabled);
 		Host.Do("press LastButton");
 		Assert.Equal(Play.Board().Any(d => 0 < d), Host.Find<Image>("DeadendDisplay").enabled);
+		// The last move: only two neighbouring 5s are left, set as a restore sets them.
+		Host.Do("press PrevButton");
+		var theLast = (Play.Tiles()[0], Play.Neighbours(Play.Tiles()[0])[0]);
+		foreach (var theTile in Play.Tiles())
+		{
+			Host.Find<GameTileController>(theTile).SetNumber(theTile == theLast.Item1 || theTile == theLast.Item2 ? 5 : 0);
+		}
+		Play.Join(theLast);
+		Assert.All(Play.Board(), d => Assert.Equal(-1, d));
+		Assert.False(Host.Find<Image>("DeadendDisplay").enabled);
 	}
 
 	[Fact]
@@ -131,8 +154,15 @@ public class JobTests
 	{
 		Play.Shared();
 		Host.Do("press AudioButton");
+		float theOld = AudioListener.volume;
+		var theVolumes = new List<float>();
+		var theProbe = new GameObject("Probe");
+		theProbe.AddComponent<Probe>().itsUpdate = () => theVolumes.Add(AudioListener.volume);
 		Host.Do("slide AudioSlider 800");
+		UnityEngine.Object.Destroy(theProbe);
 		float theVolume = (MathF.Pow(101.0f, 0.8f) - 1.0f) / 100.0f;
+		// It eases: a frame after the slider moves, the volume lies between the old and the new.
+		Assert.True(theOld < theVolumes[1] && theVolumes[1] < theVolume);
 		Assert.Equal(theVolume, AudioListener.volume, 4);
 		Assert.Equal(800, PlayerPrefs.GetInt("AudioVolume", 0));
 		Assert.Equal("AudioTest (loop), AudioTest stopped", Play.Sounds());

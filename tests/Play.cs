@@ -12,7 +12,13 @@ static class Play
 
 	public static void Load()
 	{
-		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "tiles-test-" + Environment.ProcessId + ".txt");
+		// A prefs file of the run's own, emptied at its first load.
+		var thePath = Path.Combine(Path.GetTempPath(), "tiles-test-" + Environment.ProcessId + ".txt");
+		if (PlayerPrefs.path != thePath)
+		{
+			File.Delete(thePath);
+			PlayerPrefs.path = thePath;
+		}
 		UnityEngine.Random.InitState(7);
 		Screen.SetResolution(1280, 720, false);
 		Host.Load();
@@ -92,4 +98,12 @@ static class Play
 		AudioSource.played.Clear();
 		return theSounds;
 	}
+}
+
+// Calls back at each frame's Update, so a test can see the frames inside a command.
+public class Probe : MonoBehaviour
+{
+	public Action itsUpdate;
+
+	private void Update() { itsUpdate(); }
 }
