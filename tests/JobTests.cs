@@ -42,14 +42,15 @@ public class JobTests
 		// A neighbour of the tile whose digit lies that far apart, or null.
 		string Apart(string theTile, int theLeast, int theMost)
 		{
-			return Play.Neighbours(theTile).FirstOrDefault(n => theLeast <= Math.Abs(Play.Digit(n) - Play.Digit(theTile)) && Math.Abs(Play.Digit(n) - Play.Digit(theTile)) <= theMost);
+			return Play.Neighbours(theTile).FirstOrDefault(n => Math.Abs(Play.Digit(n) - Play.Digit(theTile)) is var theGap && theLeast <= theGap && theGap <= theMost);
 		}
 		// The first tile has a neighbour that can join and one two apart.
-		string theFirst;
-		for (int i = 0; (theFirst = Play.Tiles().FirstOrDefault(t => Apart(t, 0, 1) != null && Apart(t, 2, 2) != null)) == null && i < 20; i++)
+		bool IsFirst(string theTile) { return Apart(theTile, 0, 1) != null && Apart(theTile, 2, 2) != null; }
+		for (int i = 0; i < 20 && !Play.Tiles().Any(IsFirst); i++)
 		{
 			Host.Do("press StartButton");
 		}
+		var theFirst = Play.Tiles().First(IsFirst);
 		var (theSecond, theFar) = (Apart(theFirst, 0, 1), Apart(theFirst, 2, 2));
 		int a = Play.Digit(theFirst), b = Play.Digit(theSecond);
 		Host.Do("click " + theFirst);
