@@ -16,7 +16,7 @@ public class ScreenManagerCamera : MonoBehaviour
 
 	void Awake()
 	{
-		// At most 10 cameras can register, and they are never removed.
+		// At most 10 cameras can be registered at once; each is removed in OnDestroy.
 		itsInstances[itsInstanceCount] = this;
 		itsInstanceCount++;
 
@@ -24,6 +24,17 @@ public class ScreenManagerCamera : MonoBehaviour
 		itsCameraRect = itsCamera.rect;
 
 		itsBaseRect = itsCameraRect;
+	}
+	void OnDestroy()
+	{
+		// The last registered camera takes this one's place.
+		int theIndex = System.Array.IndexOf(itsInstances, this, 0, itsInstanceCount);
+		if(0 <= theIndex)
+		{
+			itsInstanceCount--;
+			itsInstances[theIndex] = itsInstances[itsInstanceCount];
+			itsInstances[itsInstanceCount] = null;
+		}
 	}
 	void Start()
 	{

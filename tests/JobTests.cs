@@ -219,6 +219,16 @@ public class JobTests
 		Assert.Equal(new Rect(0, 0, 1, 1), theMain.rect);
 		Assert.False(theBack.enabled);
 		Assert.Equal(new Rect(0, 0, 1, 1), theBack.rect);
+
+		// Each load destroys the last scene's cameras; the new main camera must still letterbox.
+		for (int i = 0; i < 10; i++)
+		{
+			Play.Load();
+		}
+		Play.Spoil();
+		Host.Run(0.1f);
+		Host.Do("resize 1600 720");
+		Assert.Equal(new Rect(0.1f, 0, 0.8f, 1), Round(Host.Find<Camera>("Main Camera").rect));
 	}
 
 	internal static Rect Round(Rect theRect)

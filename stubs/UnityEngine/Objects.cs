@@ -81,6 +81,7 @@ namespace UnityEngine
 			}
 			else if (obj is Component theComponent)
 			{
+				Engine.OnDestroy(theComponent);
 				theComponent.isDestroyed = true;
 				theComponent.gameObject.itsComponents.Remove(theComponent);
 				Engine.itsComponents.Remove(theComponent);
@@ -358,6 +359,7 @@ namespace UnityEngine
 			theObject.isDestroyed = true;
 			foreach (var theComponent in theObject.itsComponents)
 			{
+				OnDestroy(theComponent);
 				theComponent.isDestroyed = true;
 				itsComponents.Remove(theComponent);
 			}
@@ -366,6 +368,15 @@ namespace UnityEngine
 				Destroy(theChild.gameObject);
 			}
 			itsCoroutines.RemoveAll(c => c.itsOwner.isDestroyed);
+		}
+
+		// OnDestroy runs only for a script that has awoken.
+		internal static void OnDestroy(Component theComponent)
+		{
+			if (theComponent is MonoBehaviour theScript && theScript.isAwake && !theScript.isDestroyed)
+			{
+				Invoke(theScript, "OnDestroy");
+			}
 		}
 
 		internal static Coroutine Start(MonoBehaviour theOwner, IEnumerator theRoutine)
