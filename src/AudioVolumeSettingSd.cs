@@ -96,10 +96,14 @@ public class AudioVolumeSettingSd : MonoBehaviour
             }
             yield return null;
         }
-        // The short wait before saving and stopping lets the last volume be heard.
-        yield return new WaitForSeconds(0.1f);
-        itsAudioVolumeManager.SavePrefs();
+        // The short wait before saving and stopping lets the last volume be heard. A drag begun in
+        // the wait starts a new sequence, which then saves and stops in place of this one.
         isAudioTestOn = false;
-        itsLoopAudio.StopAudio(0.5f);
+        yield return new WaitForSeconds(0.1f);
+        if (!isAudioTestOn)
+        {
+            itsAudioVolumeManager.SavePrefs();
+            itsLoopAudio.StopAudio(0.5f);
+        }
    }
 }
