@@ -126,6 +126,6 @@ public class LoopAudio : MonoBehaviour
             if(isActive) yield return null;
         }
         itsAudioSource.Stop();
-        itsPhase = enumLoopAudioPhase.OFF; ;
+        itsPhase = enumLoopAudioPhase.OFF;
     }
 }

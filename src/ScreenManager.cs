@@ -218,7 +218,7 @@ public class ScreenManager : MonoBehaviour
 			int nScale;
 			if(1.0f < itsAspectScale)
 			{
-				nScale = itsCurrentHeight / itsUnitHeight;;
+				nScale = itsCurrentHeight / itsUnitHeight;
 			}
 			else
 			{

@@ -65,8 +65,8 @@ public class TriangleMap : MonoBehaviour
 					thePosition.y = itsTileHeight * (theY / 2);
 					if(0 < theY - (theX - itsMapLimitX) * 2)
 					{
-						theTile = Object.Instantiate(itsTilePrefab, theHome) as GameObject;
-						theTile.name = thePrefabName + "_" + theX.ToString() + "_" + theY.ToString();;
+						theTile = Object.Instantiate(itsTilePrefab, theHome);
+						theTile.name = thePrefabName + "_" + theX.ToString() + "_" + theY.ToString();
 						thePosition.x = itsTileWidth * (theX - (theY + 1) / 2 * 0.5f);
 						theTile.transform.localPosition = thePosition;
 

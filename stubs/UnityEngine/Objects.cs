@@ -21,9 +21,9 @@ namespace UnityEngine
 		public static implicit operator bool(Object theObject) { return theObject is not null && !theObject.isDestroyed; }
 
 		// A deep copy of a GameObject and its children, placed under the parent; it awakes at once when the parent is active.
-		public static Object Instantiate(Object original, Transform parent)
+		public static GameObject Instantiate(GameObject original, Transform parent)
 		{
-			var theCopy = Copy((GameObject)original, parent);
+			var theCopy = Copy(original, parent);
 			if (theCopy.activeInHierarchy)
 			{
 				Engine.Awake(theCopy);
