@@ -70,36 +70,36 @@ public class GameSpriteProvider : MonoBehaviour
             for (int j = 0; j < 4; j++)
             {
                 var theRect = new Rect(2 + i * 64, 194 - j * 64, 60, 60);
-                itsButtonSprites[i*4+j] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePPU2, 0, theMesh);
+                itsButtonSprites[i*4+j] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePPU2, theExtrude, theMesh);
             }
         }
 
         // スライダー、トグルなど
 
         // toggle
-        itsToggleSprites[0] = Sprite.Create(itsBaseTexture, new Rect(4, 260, 32, 32), thePivot, thePPU2, 0, theMesh);
-        itsToggleSprites[1] = Sprite.Create(itsBaseTexture, new Rect(52, 268, 16, 16), thePivot, thePPU2, 0, theMesh);
+        itsToggleSprites[0] = Sprite.Create(itsBaseTexture, new Rect(4, 260, 32, 32), thePivot, thePPU2, theExtrude, theMesh);
+        itsToggleSprites[1] = Sprite.Create(itsBaseTexture, new Rect(52, 268, 16, 16), thePivot, thePPU2, theExtrude, theMesh);
 
         // slider
-        itsSliderSprites[0] = Sprite.Create(itsBaseTexture, new Rect(82, 258, 36, 36), thePivot, thePPU2, 0, theMesh, theBorder);
+        itsSliderSprites[0] = Sprite.Create(itsBaseTexture, new Rect(82, 258, 36, 36), thePivot, thePPU2, theExtrude, theMesh, theBorder);
         // Both slider slots share one sprite.
         itsSliderSprites[1] = itsSliderSprites[0];
-        itsSliderSprites[2] = Sprite.Create(itsBaseTexture, new Rect(124, 260, 32, 32), thePivot, thePPU2, 0, theMesh);
+        itsSliderSprites[2] = Sprite.Create(itsBaseTexture, new Rect(124, 260, 32, 32), thePivot, thePPU2, theExtrude, theMesh);
 
         // tab toggle
         for (int i=0; i<5; ++i)
         {
             var theRect = new Rect(194 + i * 32, 258, 28, 28);
-            itsTabSprites[i] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePPU2, 0, theMesh, theBorder);
+            itsTabSprites[i] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePPU2, theExtrude, theMesh, theBorder);
         }
 
-        itsUiFrameSprite = Sprite.Create(itsBaseTexture, new Rect(162, 258, 28, 28), thePivot, thePPU2, 0, theMesh, theBorder);
+        itsUiFrameSprite = Sprite.Create(itsBaseTexture, new Rect(162, 258, 28, 28), thePivot, thePPU2, theExtrude, theMesh, theBorder);
 
-        itsDeadendLabelSprite = Sprite.Create(itsBaseTexture, new Rect(222, 338, 216, 44), thePivot, thePPU2, 0, theMesh);
-        itsWinSizeLabelSprite = Sprite.Create(itsBaseTexture, new Rect(242, 306, 216, 28), thePivot, thePPU2, 0, theMesh);
-        itsAudioLabelSprite = Sprite.Create(itsBaseTexture, new Rect(402, 274, 56, 28), thePivot, thePPU2, 0, theMesh);
+        itsDeadendLabelSprite = Sprite.Create(itsBaseTexture, new Rect(222, 338, 216, 44), thePivot, thePPU2, theExtrude, theMesh);
+        itsWinSizeLabelSprite = Sprite.Create(itsBaseTexture, new Rect(242, 306, 216, 28), thePivot, thePPU2, theExtrude, theMesh);
+        itsAudioLabelSprite = Sprite.Create(itsBaseTexture, new Rect(402, 274, 56, 28), thePivot, thePPU2, theExtrude, theMesh);
 
-        itsPlaneSprite = Sprite.Create(itsBaseTexture, new Rect(482, 482, 28, 28), thePivot, thePPU2, 0, theMesh, theBorder);
+        itsPlaneSprite = Sprite.Create(itsBaseTexture, new Rect(482, 482, 28, 28), thePivot, thePPU2, theExtrude, theMesh, theBorder);
     }
 
     // 説明：Get系はpublicで外部に公開している
